@@ -12,6 +12,12 @@ public class TextBubble : MonoBehaviour
     [SerializeField] Vector2 padding = new Vector2(2, 1);
 
     [SerializeField] string _text;
+
+    private void Start()
+    {
+        SetupText(_text);
+    }
+
     /// <summary>
     /// ForceMeshUpdate lets GetRenderedValues measure the new text this frame. For example, 40×10
     /// text gives a 42×11 image.

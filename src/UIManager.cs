@@ -192,7 +192,7 @@ public class UIManager : MonoBehaviour
 
     #region LIGHTNINGS
     /// <summary>
-    /// Uses the same stepping as ArrangeDollarSigns, with the dollar-sign timing and ease.
+    /// Uses the same stepping as ArrangeDollarSigns, with the energy timing and ease.
     /// </summary>
     private async void ArrangeLightnings(bool isIncreasing, int changeAmount)
     {
@@ -201,9 +201,9 @@ public class UIManager : MonoBehaviour
             for (int i = 0; i < changeAmount; i++)
             {
                 currentLightningIndex++;
-                lightnings[currentLightningIndex].transform.DOScale(lightningScale, dollarSignTweenTime).SetEase(dollarSignEase);
+                lightnings[currentLightningIndex].transform.DOScale(lightningScale, energyTweenTime).SetEase(energyEase);
 
-                await UniTask.WaitForSeconds(dollarSignTweenTime);
+                await UniTask.WaitForSeconds(energyTweenTime);
             }
 
         }
@@ -211,17 +211,17 @@ public class UIManager : MonoBehaviour
         {
             for (int i = 0; i < changeAmount; i++)
             {
-                lightnings[currentLightningIndex].transform.DOScale(0, dollarSignTweenTime).SetEase(dollarSignEase);
+                lightnings[currentLightningIndex].transform.DOScale(0, energyTweenTime).SetEase(energyEase);
                 currentLightningIndex--;
-                await UniTask.WaitForSeconds(dollarSignTweenTime);
+                await UniTask.WaitForSeconds(energyTweenTime);
             }
 
         }
     }
 
     /// <summary>
-    /// Snaps the first energyCapacity icons to full size without a tween. lightnings must hold at
-    /// least energyCapacity items.
+    /// Snaps the first energyCapacity icons to full size and hides the rest, without a tween, and
+    /// points the index at the last shown icon. lightnings must hold at least energyCapacity items.
     /// </summary>
     private void MakeEnergyFull()
     { 
@@ -229,6 +229,9 @@ public class UIManager : MonoBehaviour
         {
             lightnings[i].transform.localScale = new Vector3(lightningScale, lightningScale, lightningScale);
         }
+        for (int i = GameManager.instance.energyCapacity; i < lightnings.Length; i++)
+            lightnings[i].transform.localScale = Vector3.zero;
+        currentLightningIndex = GameManager.instance.energyCapacity - 1;
     }
     #endregion
 

@@ -231,6 +231,17 @@ public class GameTests
         Engine.Step(1.5f);
         Assert.Equal((1, 5, 0, false, false), (Game.dayCounter, Game.energyAmount, Game.happinessAmount, Game.isWorkedToday, Game.isPlayerBusy));
         Assert.Equal("#####...", Energy);
+
+        Press(KeyCode.Q, 2);
+        Click("Drink");
+        Engine.Step(6);
+        Assert.Equal("#######.", Energy);
+        Click("Sleep");
+        Engine.Step(2);
+        Assert.Equal("#####...", Energy);
+        Click("Work");
+        Engine.Step(5);
+        Assert.Equal("###.....", Energy);
     }
 
     [Fact]
@@ -340,5 +351,13 @@ public class GameTests
         Player.transform.position = new Vector3(4, 6, 4);
         Engine.Step(0.1f);
         Assert.Equal(new Vector3(315, 0, 0).ToString(), canvas.eulerAngles.ToString());
+    }
+
+    [Fact]
+    public void Text_bubble_fits_its_image_to_the_text_plus_padding()
+    {
+        Start();
+        Assert.Equal("Another day...", Scenes.BubbleText.text);
+        Assert.Equal("72x11", Scenes.BubbleImage.rectTransform.sizeDelta.ToString());
     }
 }
