@@ -9,7 +9,7 @@ namespace TMPro
     {
         private Vector2 renderedSize;
 
-        public float fontSize = 10;
+        private const float FontSize = 10;
         public string text { get; private set; } = "";
 
         public void SetText(string sourceText) => text = sourceText;
@@ -17,7 +17,7 @@ namespace TMPro
         public void ForceMeshUpdate()
         {
             var lines = text.Split('\n');
-            renderedSize = new Vector2(lines.Max(line => line.Length) * fontSize / 2, lines.Length * fontSize);
+            renderedSize = new Vector2(lines.Max(line => line.Length) * FontSize / 2, lines.Length * FontSize);
         }
 
         public Vector2 GetRenderedValues() => renderedSize;
