@@ -98,7 +98,7 @@ namespace UnityEngine
         /// <summary>
         /// The pending scene load, Awake, Start, Update, due waits, tweens, agents; then keys are released.
         /// </summary>
-        public static void Frame() => Run(() =>
+        private static void Frame() => Run(() =>
         {
             FrameCount++;
             try
