@@ -80,8 +80,8 @@ public class GamesInteraction : MonoBehaviour
         PlayerStateManager.instance.SetWalking();
         PlayerStateManager.instance.agent.destination = moveTarget.position;
 
-        // Polls every frame until the agent is within 0.1 units of its target.
-        await UniTask.WaitUntil(() => PlayerStateManager.instance.agent.remainingDistance < 0.1f);
+        // Polls every frame until the new path is ready and the agent is within 0.1 units of its target.
+        await UniTask.WaitUntil(() => !PlayerStateManager.instance.agent.pathPending && PlayerStateManager.instance.agent.remainingDistance < 0.1f);
 
         // Targets the current position so the agent stops instead of drifting past the spot.
         PlayerStateManager.instance.agent.SetDestination(PlayerStateManager.instance.transform.position);
@@ -107,20 +107,22 @@ public class GamesInteraction : MonoBehaviour
     {
         backButton.gameObject.SetActive(false);
         playGameButton.gameObject.SetActive(false);
+        spaceInvadersButton.gameObject.SetActive(false);
+        tekkenButton.gameObject.SetActive(false);
 
         PlayerStateManager.instance.SetIdle();
         await UniTask.WaitForSeconds(getUpTime);
 
         PlayerStateManager.instance.SetWalking();
         PlayerStateManager.instance.agent.destination = reverseCameraEnableTarget.position;
-        await UniTask.WaitUntil(() => PlayerStateManager.instance.agent.remainingDistance < 0.1f);
+        await UniTask.WaitUntil(() => !PlayerStateManager.instance.agent.pathPending && PlayerStateManager.instance.agent.remainingDistance < 0.1f);
         PlayerStateManager.instance.agent.SetDestination(PlayerStateManager.instance.transform.position);
         // The camera changes only after the first leg so the cut happens at a set point on the way
         // out.
         GameManager.instance.ChangeCurrentCamera(reverseCamera);
 
         PlayerStateManager.instance.agent.destination = reverseMoveTarget.position;
-        await UniTask.WaitUntil(() => PlayerStateManager.instance.agent.remainingDistance < 0.1f);
+        await UniTask.WaitUntil(() => !PlayerStateManager.instance.agent.pathPending && PlayerStateManager.instance.agent.remainingDistance < 0.1f);
         PlayerStateManager.instance.agent.SetDestination(PlayerStateManager.instance.transform.position);
 
         PlayerStateManager.instance.SetIdle();
@@ -142,6 +144,10 @@ public class GamesInteraction : MonoBehaviour
         GameManager.instance.ChangeCurrentCamera(tvZoomCamera);
         // Game buttons appear only after the camera blend time has passed.
         await UniTask.WaitForSeconds(GameManager.instance.cameraChangeTime);
+
+        // Back during the zoom has left the seat, so the game buttons stay hidden.
+        if (!backButton.gameObject.activeSelf)
+            return;
 
         tekkenButton.gameObject.SetActive(true);
         spaceInvadersButton.gameObject.SetActive(true);

@@ -44,7 +44,7 @@ public class KittenInteraction : MonoBehaviour
         PlayerStateManager.instance.SetWalking();
         PlayerStateManager.instance.agent.destination = moveTarget.position;
 
-        await UniTask.WaitUntil(() => PlayerStateManager.instance.agent.remainingDistance < 0.1f);
+        await UniTask.WaitUntil(() => !PlayerStateManager.instance.agent.pathPending && PlayerStateManager.instance.agent.remainingDistance < 0.1f);
 
         PlayerStateManager.instance.agent.SetDestination(PlayerStateManager.instance.transform.position);
         GameManager.instance.ChangeCurrentCamera(camera);

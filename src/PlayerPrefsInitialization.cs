@@ -3,6 +3,7 @@ using Cinemachine;
 using Cysharp.Threading.Tasks;
 using Managers;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 public class PlayerPrefsInitialization : MonoBehaviour
@@ -27,6 +28,8 @@ public class PlayerPrefsInitialization : MonoBehaviour
    
    private static string CameraID = "CameraID";
    
+   private static UnityAction<Scene> sceneUnloadedListener;
+
    public static PlayerPrefsInitialization instance;
    private void Awake()
    {
@@ -51,7 +54,10 @@ public class PlayerPrefsInitialization : MonoBehaviour
       }
 
       // Only the unloading of these two scenes triggers a restore; all other scenes are ignored.
-      SceneManager.sceneUnloaded += arg0 =>
+      // The listener of an earlier load is removed first, so the restore runs once however often
+      // the scene loads.
+      SceneManager.sceneUnloaded -= sceneUnloadedListener;
+      sceneUnloadedListener = arg0 =>
       {
          switch (arg0.name)
          {
@@ -61,6 +67,7 @@ public class PlayerPrefsInitialization : MonoBehaviour
                break;
          }
       };
+      SceneManager.sceneUnloaded += sceneUnloadedListener;
    }
    /// <summary>
    /// LoadData reads back whatever this wrote last.

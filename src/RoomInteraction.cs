@@ -32,7 +32,7 @@ public class RoomInteraction : MonoBehaviour
         //go inside the door.
         PlayerStateManager.instance.SetWalking();
         PlayerStateManager.instance.agent.destination = doorTarget.position;
-        await UniTask.WaitUntil(() => PlayerStateManager.instance.agent.remainingDistance<0.1);
+        await UniTask.WaitUntil(() => !PlayerStateManager.instance.agent.pathPending && PlayerStateManager.instance.agent.remainingDistance<0.1);
         // Re-targeting to the player's own position stops the agent at the door.
         PlayerStateManager.instance.agent.SetDestination(PlayerStateManager.instance.transform.position);
 
@@ -41,7 +41,7 @@ public class RoomInteraction : MonoBehaviour
         
         //go to room's interior.
         PlayerStateManager.instance.agent.destination = realTarget.position;
-        await UniTask.WaitUntil(()=>PlayerStateManager.instance.agent.remainingDistance < 0.1);
+        await UniTask.WaitUntil(()=>!PlayerStateManager.instance.agent.pathPending && PlayerStateManager.instance.agent.remainingDistance < 0.1);
         PlayerStateManager.instance.agent.SetDestination(PlayerStateManager.instance.transform.position);
         PlayerStateManager.instance.SetIdle();
 

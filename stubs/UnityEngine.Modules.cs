@@ -90,6 +90,12 @@ namespace UnityEngine.AI
 
         public float speed { get; set; } = 3.5f;
         public float remainingDistance { get; private set; }
+
+        /// <summary>
+        /// A path is found at once when the destination is set, so none is ever pending.
+        /// </summary>
+        public bool pathPending => false;
+
         public Vector3 destination { get => target; set => SetDestination(value); }
 
         public bool SetDestination(Vector3 target)

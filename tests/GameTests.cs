@@ -188,6 +188,29 @@ public class GameTests
     }
 
     [Fact]
+    public void Arcade_back_after_play_hides_the_game_buttons_after_or_during_the_zoom()
+    {
+        Start();
+        Click("Arcade");
+        Engine.Step(3);
+        Click("PlayGame");
+        Engine.Step(1.5f);
+        Click("Back");
+        Engine.Step(3);
+        Assert.False(Shown("SpaceInvaders") || Shown("Tekken"));
+
+        Click("Sleep");
+        Engine.Step(2);
+        Press(KeyCode.R);
+        Click("Arcade");
+        Engine.Step(4);
+        Click("PlayGame");
+        Click("Back");
+        Engine.Step(3);
+        Assert.False(Shown("SpaceInvaders") || Shown("Tekken"));
+    }
+
+    [Fact]
     public void Returning_from_a_mini_game_restores_the_save_and_adds_the_reward()
     {
         Start();
@@ -204,6 +227,18 @@ public class GameTests
         Assert.Equal((4, PlayerStateManager.PlayerState.Sitting), (Game.currentCameraID, Player.playerState));
         Assert.True(Shown("Back"));
         Engine.Step(2);
+        Assert.Equal(3, Game.happinessAmount);
+
+        Click("Sleep");
+        Engine.Step(2);
+        Press(KeyCode.R);
+        Click("Arcade");
+        Engine.Step(3);
+        Click("PlayGame");
+        Engine.Step(1.5f);
+        Click("SpaceInvaders");
+        Engine.LoadScene(Scenes.Game);
+        Engine.Step(2.5f);
         Assert.Equal(3, Game.happinessAmount);
     }
 

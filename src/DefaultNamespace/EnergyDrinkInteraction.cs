@@ -68,8 +68,9 @@ namespace DefaultNamespace
 
             PlayerStateManager.instance.agent.destination = movingTarget.position;
 
-            // Resumes once the agent is within 0.1 units of the target.
-            await UniTask.WaitUntil(() => PlayerStateManager.instance.agent.remainingDistance < 0.1f);
+            // Resumes once the new path is ready and the agent is within 0.1 units of the target; while
+            // the path is pending, remainingDistance still holds the old one's.
+            await UniTask.WaitUntil(() => !PlayerStateManager.instance.agent.pathPending && PlayerStateManager.instance.agent.remainingDistance < 0.1f);
             
             // Setting the destination to the current position stops the agent at the spot.
             PlayerStateManager.instance.agent.SetDestination(PlayerStateManager.instance.transform.position);
@@ -125,7 +126,7 @@ namespace DefaultNamespace
             GameManager.instance.ChangeCurrentCamera(GameManager.instance.defaultCamera);
             PlayerStateManager.instance.agent.destination = GameManager.instance.playerStartTransform.position;
 
-            await UniTask.WaitUntil(() => PlayerStateManager.instance.agent.remainingDistance < 0.1f);
+            await UniTask.WaitUntil(() => !PlayerStateManager.instance.agent.pathPending && PlayerStateManager.instance.agent.remainingDistance < 0.1f);
             
             PlayerStateManager.instance.agent.SetDestination(PlayerStateManager.instance.transform.position);
             PlayerStateManager.instance.SetIdle();

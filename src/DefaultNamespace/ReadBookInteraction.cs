@@ -59,7 +59,7 @@ namespace DefaultNamespace
 
             PlayerStateManager.instance.agent.destination = moveTarget.position;
             
-            await UniTask.WaitUntil(() => PlayerStateManager.instance.agent.remainingDistance < 0.1f);
+            await UniTask.WaitUntil(() => !PlayerStateManager.instance.agent.pathPending && PlayerStateManager.instance.agent.remainingDistance < 0.1f);
             
             PlayerStateManager.instance.agent.SetDestination(PlayerStateManager.instance.transform.position);
             PlayerStateManager.instance.SetIdle();
