@@ -71,7 +71,7 @@ public static class Scenes
         var credits = MakeCanvas("CreditsCanvas", false);
         Add<GameManager>(Make("GameManager"), "playerStartTransform", start, "mainCamera", mainCamera, "defaultCamera", cameras[0],
             "energyCapacity", 5, "cameraChangeTime", 1,
-            "workMoneyAmount", 3, "workEnergyCost", 2, "workHappinessCostCost", 1,
+            "workMoneyAmount", 3, "workEnergyCost", 2, "workHappinessCost", 1,
             "gameHappinessAmount", 1, "gameMoneyCost", 2, "gameEnergyCost", 1,
             "drinkingEnergyAmount", 2, "drinkingMoneyCost", 1,
             "readingBookWorkMoneyAmount", 1, "readingBookEnergyCost", 1, "readingBookMoneyCost", 1,

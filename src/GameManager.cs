@@ -19,7 +19,7 @@ public class GameManager : MonoBehaviour
     [Header("Activity Parameters")]
     public int workMoneyAmount;
     public int workEnergyCost;
-    public int workHappinessCostCost;
+    public int workHappinessCost;
 
     public int gameHappinessAmount;
     public int gameMoneyCost;

@@ -62,7 +62,7 @@ namespace DefaultNamespace
             PlayerStateManager.instance.agent.enabled = false;
             
             GameManager.instance.DecreaseEnergy(GameManager.instance.workEnergyCost);
-            GameManager.instance.DecreaseHappiness(GameManager.instance.workHappinessCostCost);
+            GameManager.instance.DecreaseHappiness(GameManager.instance.workHappinessCost);
             
             PlayerStateManager.instance.transform.DOLookAt(playerLookAtTarget.position, lookAtTime).SetEase(Ease.OutSine);
             
