@@ -57,9 +57,9 @@ public class PlayerPrefsInitialization : MonoBehaviour
       // The listener of an earlier load is removed first, so the restore runs once however often
       // the scene loads.
       SceneManager.sceneUnloaded -= sceneUnloadedListener;
-      sceneUnloadedListener = arg0 =>
+      sceneUnloadedListener = unloadedScene =>
       {
-         switch (arg0.name)
+         switch (unloadedScene.name)
          {
             case "Space Invaders":
             case "level":
@@ -110,13 +110,13 @@ public class PlayerPrefsInitialization : MonoBehaviour
       await UniTask.Yield();
       await UniTask.Yield();
       
-      Vector3 dtm;
+      Vector3 savedPosition;
       // Missing keys read as 0, which puts the player at the origin.
-      dtm.x = PlayerPrefs.GetFloat(PlayerPositionX);
-      dtm.y = PlayerPrefs.GetFloat(PlayerPositionY);
-      dtm.z = PlayerPrefs.GetFloat(PlayerPositionZ);
+      savedPosition.x = PlayerPrefs.GetFloat(PlayerPositionX);
+      savedPosition.y = PlayerPrefs.GetFloat(PlayerPositionY);
+      savedPosition.z = PlayerPrefs.GetFloat(PlayerPositionZ);
 
-      PlayerStateManager.instance.transform.position = dtm;
+      PlayerStateManager.instance.transform.position = savedPosition;
       // The state is stored as its integer value, so the order of the PlayerState members must not
       // change between a save and a load.
       PlayerStateManager.instance.SetState((PlayerStateManager.PlayerState)PlayerPrefs.GetInt(State));
@@ -132,38 +132,38 @@ public class PlayerPrefsInitialization : MonoBehaviour
       // Restores through the Increase/Decrease methods instead of assigning, so their side effects
       // run too. Example: current 70, saved 50 gives a delta of 20 and DecreaseHappiness(20); a
       // delta of 0 calls neither.
-      var happinessDataDtm = GameManager.instance.happinessAmount - happinessData;
-      if (happinessDataDtm > 0)
+      var happinessDelta = GameManager.instance.happinessAmount - happinessData;
+      if (happinessDelta > 0)
       {
-         GameManager.instance.DecreaseHappiness(happinessDataDtm);
+         GameManager.instance.DecreaseHappiness(happinessDelta);
       }
-      else if(happinessDataDtm<0)
+      else if(happinessDelta<0)
       {
-         GameManager.instance.IncreaseHappiness(-happinessDataDtm);
+         GameManager.instance.IncreaseHappiness(-happinessDelta);
       }
       
       
       var moneyData = PlayerPrefs.GetInt(Money);
-      var moneyDataDtm = GameManager.instance.moneyAmount - moneyData;
-      if (moneyDataDtm > 0)
+      var moneyDelta = GameManager.instance.moneyAmount - moneyData;
+      if (moneyDelta > 0)
       {
-         GameManager.instance.DecreaseMoney(moneyDataDtm);
+         GameManager.instance.DecreaseMoney(moneyDelta);
       }
-      else if(moneyDataDtm<0)
+      else if(moneyDelta<0)
       {
-         GameManager.instance.IncreaseMoney(-moneyDataDtm);
+         GameManager.instance.IncreaseMoney(-moneyDelta);
       }
       
       
       var energyData = PlayerPrefs.GetInt(Energy);
-      var energyDataDtm = GameManager.instance.energyAmount - energyData;
-      if (energyDataDtm > 0)
+      var energyDelta = GameManager.instance.energyAmount - energyData;
+      if (energyDelta > 0)
       {
-         GameManager.instance.DecreaseEnergy(energyDataDtm);
+         GameManager.instance.DecreaseEnergy(energyDelta);
       }
-      else if(energyDataDtm<0)
+      else if(energyDelta<0)
       {
-         GameManager.instance.IncreaseEnergy(-energyDataDtm);
+         GameManager.instance.IncreaseEnergy(-energyDelta);
       }
 
 
@@ -174,7 +174,7 @@ public class PlayerPrefsInitialization : MonoBehaviour
       GamesInteraction.instance.backButton.gameObject.SetActive(true);
       // The mini-game reward comes two seconds later and is added on top of the restored
       // happiness.
-      await UniTask.WaitForSeconds(2 * 1);
+      await UniTask.WaitForSeconds(2);
       GameManager.instance.IncreaseHappiness(GameManager.instance.gameHappinessAmount);
    }
    private int BoolToInt(bool value)
