@@ -32,7 +32,7 @@ public class AudioManager : MonoBehaviour
         GameManager.instance.OnNextDay += PlayDayStartSound;
         GameManager.instance.OnHappinessChanged += PlayHappinessSound;
         // The handler covers both directions: the flag chooses the up or down clip.
-        GameManager.instance.OnMoneyChanged += PlayMoneyUpSound;
+        GameManager.instance.OnMoneyChanged += PlayMoneySound;
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ public class AudioManager : MonoBehaviour
     {
         GameManager.instance.OnNextDay -= PlayDayStartSound;
         GameManager.instance.OnHappinessChanged -= PlayHappinessSound;
-        GameManager.instance.OnMoneyChanged -= PlayMoneyUpSound;
+        GameManager.instance.OnMoneyChanged -= PlayMoneySound;
     }
 
     public void PlayWalkingSound()
@@ -73,7 +73,7 @@ public class AudioManager : MonoBehaviour
     /// <summary>
     /// The amount is ignored; every change plays one clip whatever its size.
     /// </summary>
-    private void PlayHappinessSound(bool isIncreasing, int increaseAmount)
+    private void PlayHappinessSound(bool isIncreasing, int changeAmount)
     {
         if (isIncreasing)
             happinessUpSource.Play();
@@ -81,7 +81,7 @@ public class AudioManager : MonoBehaviour
             happinessDownSource.Play();
     }
 
-    private void PlayMoneyUpSound(bool isIncreasing, int increaseAmount)
+    private void PlayMoneySound(bool isIncreasing, int changeAmount)
     {
         if (isIncreasing)
             moneyUpSource.Play();

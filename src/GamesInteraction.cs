@@ -158,7 +158,7 @@ public class GamesInteraction : MonoBehaviour
         // Saves before the scene load, since LoadScene replaces this scene and its state.
         PlayerPrefsInitialization.instance.SaveData();
 
-        if (isSpaceInvaders == true)
+        if (isSpaceInvaders)
             SceneManager.LoadScene("SpaceInvadersAssets/Scenes/Space Invaders");
         else
             SceneManager.LoadScene("intro");

@@ -21,7 +21,7 @@ public class PostProcessingManager : MonoBehaviour
     /// Both arguments are ignored; the level is read from GameManager.happinessAmount. The profile
     /// needs a ColorGrading override.
     /// </summary>
-    private void UpdatePPV(bool a, int b)
+    private void UpdatePPV(bool isIncreased, int changeAmount)
     {
         ppv.profile.TryGetSettings(out ColorGrading colorGrading);
 
