@@ -156,9 +156,9 @@ public class UIManager : MonoBehaviour
     /// </summary>
     private async void ArrangeFaces(bool isIncreasing, int changeAmount)
     {
-        Vector3 temp = faces[currentFaceIndex].transform.parent.eulerAngles;
-        temp.x += 90;
-        faces[currentFaceIndex].transform.parent.DORotate(temp, faceTweenTime).SetEase(faceEase);
+        Vector3 parentAngles = faces[currentFaceIndex].transform.parent.eulerAngles;
+        parentAngles.x += 90;
+        faces[currentFaceIndex].transform.parent.DORotate(parentAngles, faceTweenTime).SetEase(faceEase);
         await UniTask.WaitForSeconds(faceTweenTime);
         
 
@@ -166,9 +166,9 @@ public class UIManager : MonoBehaviour
 
         // The angles are read again after the switch, so the new face's parent is turned back from
         // where it currently is.
-        temp = faces[currentFaceIndex].transform.parent.eulerAngles;
-        temp.x -= 90;
-        faces[currentFaceIndex].transform.parent.DORotate(temp, faceTweenTime).SetEase(faceEase);
+        parentAngles = faces[currentFaceIndex].transform.parent.eulerAngles;
+        parentAngles.x -= 90;
+        faces[currentFaceIndex].transform.parent.DORotate(parentAngles, faceTweenTime).SetEase(faceEase);
 
     }
 
